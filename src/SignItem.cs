@@ -1,0 +1,10 @@
+namespace Signing
+{
+	public class SignItem
+	{
+		public string HashData { get; set; }
+
+		public string SignedData { get; set; }
+
+	}
+}
