@@ -46,7 +46,7 @@ namespace Signing
 
 		public static void SignHash(SignData signData)
 		{
-			RSACryptoServiceProvider privateKey = GetPrivateKey(signData.CertSerial);
+			RSA privateKey = GetPrivateKey(signData.CertSerial);
 			if (privateKey == null)
 			{
 				throw new Exception("Not found private key");
@@ -54,12 +54,12 @@ namespace Signing
 			List<SignItem> signItems = signData.SignItems;
 			foreach (SignItem item in signItems)
 			{
-				byte[] bytes = privateKey.SignHash(Convert.FromBase64String(item.HashData), CryptoConfig.MapNameToOID("SHA1"));
+				byte[] bytes = privateKey.SignHash(Convert.FromBase64String(item.HashData), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1);
 				item.SignedData = Convert.ToBase64String(bytes);
 			}
 		}
 
-		private static RSACryptoServiceProvider GetPrivateKey(string certSerial)
+		private static RSA GetPrivateKey(string certSerial)
 		{
 			X509Store store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
 			try
@@ -72,7 +72,7 @@ namespace Signing
 					X509Certificate2 current = enumerator.Current;
 					if (current.GetSerialNumberString().ToUpper().Equals(certSerial.ToUpper()))
 					{
-						return (RSACryptoServiceProvider)current.PrivateKey;
+						return current.GetRSAPrivateKey();
 					}
 				}
 				return null;
