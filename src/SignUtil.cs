@@ -18,13 +18,13 @@ namespace Signing
 			{
 				store.Open(OpenFlags.OpenExistingOnly);
 				IntPtr foregroundWindow = GetForegroundWindow();
-				X509Certificate2Collection x509Certificate2Collection = X509Certificate2UI.SelectFromCollection(store.Certificates, "Danh sách chứng thư", "Chọn chứng thư để ký số", X509SelectionFlag.SingleSelection, foregroundWindow);
-				if (x509Certificate2Collection.Count <= 0)
+				X509Certificate2Collection selection = X509Certificate2UI.SelectFromCollection(store.Certificates, "Danh sách chứng thư", "Chọn chứng thư để ký số", X509SelectionFlag.SingleSelection, foregroundWindow);
+				if (selection.Count <= 0)
 				{
 					store.Close();
 					throw new Exception("Action cancelled by the user");
 				}
-				X509Certificate2Enumerator enumerator = x509Certificate2Collection.GetEnumerator();
+				X509Certificate2Enumerator enumerator = selection.GetEnumerator();
 				enumerator.MoveNext();
 				return new CertInfo
 				{
@@ -54,8 +54,8 @@ namespace Signing
 			List<SignItem> signItems = signData.SignItems;
 			foreach (SignItem item in signItems)
 			{
-				byte[] bytes = privateKey.SignHash(Convert.FromBase64String(item.HashData), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1);
-				item.SignedData = Convert.ToBase64String(bytes);
+				byte[] signature = privateKey.SignHash(Convert.FromBase64String(item.HashData), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1);
+				item.SignedData = Convert.ToBase64String(signature);
 			}
 		}
 
