@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
@@ -51,8 +50,7 @@ namespace Signing
 			{
 				throw new Exception("Not found private key");
 			}
-			List<SignItem> signItems = signData.SignItems;
-			foreach (SignItem item in signItems)
+			foreach (SignItem item in signData.SignItems)
 			{
 				byte[] signature = privateKey.SignHash(Convert.FromBase64String(item.HashData), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1);
 				item.SignedData = Convert.ToBase64String(signature);
